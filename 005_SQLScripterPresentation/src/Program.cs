@@ -1,0 +1,60 @@
+namespace SQLScripter.Presentation
+{
+    using System;
+
+    using SQLScripter.Core;
+
+    /// <summary>
+    /// Access the SQLScripter.Core project.
+    /// </summary>
+    internal class Program
+    {
+        /// <summary>
+        /// Called by command line, argument parser.
+        /// </summary>
+        /// <param name="args">
+        /// The args.
+        /// </param>
+        private static void Main(string[] args)
+        {
+            // Declaration.
+            string sSyntax = string.Empty;
+
+            // Syntax.
+            sSyntax += "Syntax : SQLScripter.exe ";
+            sSyntax += " <Server> <loginUser> <password> <Database> <output Path> ";
+            // An empty selector (omitting the sixth argument) means every object type is scripted.
+            sSyntax += "[t=Tables,v=Views, s=Stored Procedures, a=User Defined Aggregates, " +
+                         "f=User Defined Functions, Empty=All] \n";
+
+            // Check arguments.
+            if (args.Length == 0)
+            {
+                // Display a syntax.
+                Console.WriteLine(sSyntax);
+            }
+            else
+            {
+                // Declared outside the try, so it stays null if the constructor throws.
+                DatabaseScripter dsPassScript = null;
+
+                try
+                {
+                    // Use Core
+                    dsPassScript = new DatabaseScripter(args);
+                    dsPassScript.Script();
+                }
+                catch (Microsoft.SqlServer.Management.Common.ConnectionFailureException)
+                {
+                    Console.WriteLine("Cannot connect to database. \n");
+                }
+                catch (Exception)
+                {
+                    // Any other exception, including ones thrown by Script() after arguments were
+                    // accepted, ends up here and is reported as an argument problem.
+                    Console.WriteLine("Invalid arguments. \n");
+                }
+            }
+        }
+    }
+}
