@@ -2,7 +2,7 @@ namespace SQLScripter.Presentation
 {
     using System;
 
-    using SQLScripter.Core;
+    using DatabaseScripter.Core;
 
     /// <summary>
     /// Access the SQLScripter.Core project.
@@ -36,12 +36,12 @@ namespace SQLScripter.Presentation
             else
             {
                 // Declared outside the try, so it stays null if the constructor throws.
-                DatabaseScripter dsPassScript = null;
+                ScriptHepler dsPassScript = null;
 
                 try
                 {
                     // Use Core
-                    dsPassScript = new DatabaseScripter(args);
+                    dsPassScript = new ScriptHepler(args);
                     dsPassScript.Script();
                 }
                 catch (Microsoft.SqlServer.Management.Common.ConnectionFailureException)

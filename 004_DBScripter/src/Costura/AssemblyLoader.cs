@@ -164,6 +164,7 @@ namespace Costura
         }
 
         static ResolveEventHandler handler;
+        [System.Runtime.CompilerServices.ModuleInitializer]
         public static void Attach()
         {
             var currentDomain = AppDomain.CurrentDomain;

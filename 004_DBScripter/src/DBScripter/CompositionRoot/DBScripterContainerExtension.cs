@@ -1,4 +1,6 @@
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Extension;
+using DBScripter.Data;
 using DBScripter.Domain;
 using DBScripter.Service;
 using DBScripter.Service.Command;
@@ -15,7 +17,7 @@ namespace DBScripter.CompositionRoot
     {
         protected override void Initialize()
         {
-            this.Container.RegisterType<SqlObjectScript, SqlObjectScript>();
+            this.Container.RegisterType<IStatement, Statement>();
             this.Container.RegisterType<ICommandHandler<ClearDirectoryCommand>, ClearDirectoryCommandHandler>();
             this.Container.RegisterType<ICommandHandler<LogCommand>, LogToConsoleCommandHandler>();
             this.Container.RegisterType<ICommandHandler<CreateFileCommand>, CreateFileCommandHandler>();

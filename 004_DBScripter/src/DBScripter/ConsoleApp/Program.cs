@@ -2,7 +2,7 @@ using DBScripter.CompositionRoot;
 using DBScripter.Service;
 using CommonLibrary;
 using DBScripter.ConsoleApp.Properties;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 
 namespace DBScripter.ConsoleApp

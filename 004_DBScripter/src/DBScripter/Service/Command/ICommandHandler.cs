@@ -1,0 +1,7 @@
+namespace DBScripter.Service.Command
+{
+    public interface ICommandHandler<TCommand>
+    {
+        void Handle(TCommand command);
+    }
+}
