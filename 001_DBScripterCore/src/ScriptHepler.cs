@@ -27,8 +27,8 @@ namespace DBScripter.Core
 
         private readonly DateTime _lastUpdate = DateTime.MinValue;
         /// <summary>
-        /// Index into the collection returned by each object's Script call; every exported file
-        /// holds just this one entry.
+        /// Index into the collection returned by the Script call of each object but aggregates;
+        /// every exported file holds just this one entry.
         /// </summary>
         private readonly int SQL_SCRIPT_INDEX = 2;
 
@@ -83,9 +83,13 @@ namespace DBScripter.Core
             var theServerConnection = new ServerConnection(theServerName, theUserID, thePassword);
 
             _theServer = new Server(theServerConnection);
-            // The indexer yields null when no database of that name exists; the failure then
-            // surfaces only when scripting first reads a collection.
+            // The indexer yields null when no database of that name exists, which is reported
+            // here rather than when scripting first reads a collection.
             _theDatabase = _theServer.Databases[theDBName];
+            if (_theDatabase == null)
+            {
+                throw new ArgumentException("Database '" + theDBName + "' was not found on server '" + theServerName + "'.");
+            }
         }
 
         private void SetScriptingType()
@@ -225,7 +229,10 @@ namespace DBScripter.Core
             foreach (UserDefinedAggregate userDefinedAggregate in _theDatabase.UserDefinedAggregates)
             {
                 var objectName = userDefinedAggregate.Name;
-                var objectText = userDefinedAggregate.Script()[SQL_SCRIPT_INDEX];
+                // A CLR aggregate is scripted without SET statements, so its CREATE statement is
+                // the last entry, not the third.
+                var script = userDefinedAggregate.Script();
+                var objectText = script[script.Count - 1];
                 _theScriptWriter.AddScript(objectName, objectText);
             }
         }

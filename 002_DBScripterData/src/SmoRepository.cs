@@ -12,11 +12,6 @@ namespace DBScripter.Data {
     /// does (aggregates have no such check).
     /// </summary>
     public class SmoRepository: IRepository {
-        /// <summary>
-        /// The entry of each Script result that holds the CREATE statement.
-        /// </summary>
-        private const int SqlScriptIndex = 2;
-
         private readonly Database _database;
 
         public SmoRepository(ScripterConfig config) {
@@ -50,7 +45,8 @@ namespace DBScripter.Data {
         }
 
         private static IStatement ToStatement(string name, StringCollection script) {
-            return new Statement { Name = name, Text = script[SqlScriptIndex] };
+            // The CREATE statement comes last, after the SET statements that an aggregate lacks.
+            return new Statement { Name = name, Text = script[script.Count - 1] };
         }
     }
 }

@@ -48,11 +48,16 @@ namespace SQLScripter.Presentation
                 {
                     Console.WriteLine("Cannot connect to database. \n");
                 }
-                catch (Exception)
+                catch (IndexOutOfRangeException)
                 {
-                    // Any other exception, including ones thrown by Script() after arguments were
-                    // accepted, ends up here and is reported as an argument problem.
+                    // Fewer than five arguments leave the constructor without an output folder.
                     Console.WriteLine("Invalid arguments. \n");
+                }
+                catch (Exception exception)
+                {
+                    // Any other failure, such as an unknown database or a folder that can't be
+                    // written, is shown with its own message.
+                    Console.WriteLine(exception.Message + " \n");
                 }
             }
         }

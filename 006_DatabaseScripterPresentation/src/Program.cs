@@ -12,9 +12,9 @@ namespace DatabaseScripter.Presentation
             Help += "<Server> <loginUser> <password> <Database> <output Path> ";
             Help += "[t=Tables,v=Views, s=Stored Procedures, a=User Defined Aggregates, f=User Defined Functions, Empty=All] \n";
 
-            // Fewer than four arguments prints the syntax and exits before any connection is
+            // Fewer than five arguments prints the syntax and exits before any connection is
             // attempted.
-            if (args.Length < 4)
+            if (args.Length < 5)
             {
                 Console.WriteLine(Help);
                 return;

@@ -36,8 +36,8 @@ namespace DatabaseScripter.Core
         private readonly DateTime _lastUpdate = DateTime.MinValue;
 
         /// <summary>
-        /// Used as the index into every Script() result, so each object's result must hold at least
-        /// three entries or the lookup throws.
+        /// Used as the index into the Script() result of every type but aggregates, so each such
+        /// object's result must hold at least three entries or the lookup throws.
         /// </summary>
         private readonly int SQL_SCRIPT_INDEX = 2; //SMO uses the third script
 
@@ -62,8 +62,7 @@ namespace DatabaseScripter.Core
             // Throws if fewer than five arguments are given.
             _outputRootFolder = _commandLineArguments[4];
 
-            // Only builds the SMO objects. If the database name is not found, _theDatabase is null
-            // and the failure appears later, when scripting starts.
+            // Only builds the SMO objects; a database name that is not found throws here.
             SetDatabaseConnection();
             SetScriptingType();
             // Must follow construction of _theScriptWriter, which the field initializer already
@@ -80,6 +79,10 @@ namespace DatabaseScripter.Core
             var localhostConnection = new ServerConnection(serverName, userName, psw);
             _theServer = new Server(localhostConnection);
             _theDatabase = _theServer.Databases[databaseName];
+            if (_theDatabase == null)
+            {
+                throw new ArgumentException("Database '" + databaseName + "' was not found on server '" + serverName + "'.");
+            }
         }
 
         private void SetScriptingType()
@@ -210,7 +213,10 @@ namespace DatabaseScripter.Core
             foreach (UserDefinedAggregate a in _theDatabase.UserDefinedAggregates)
             {
                 string scriptName = a.Name;
-                string scriptText = a.Script()[SQL_SCRIPT_INDEX];
+                // A CLR aggregate is scripted without SET statements, so its CREATE statement is
+                // the last entry, not the third.
+                var script = a.Script();
+                string scriptText = script[script.Count - 1];
                 _theScriptWriter.AddScript(scriptName, scriptText);
             }
         }

@@ -27,9 +27,10 @@ namespace Microsoft.SqlServer.Management.Smo
         public string Name { get; }
 
         /// <summary>
-        /// Entries 0 and 1 set the sql_mode and character_set_client that the server reports the
-        /// definition was made under (the session's own where it reports none, as for tables);
-        /// entry 2 is the CREATE statement that SHOW CREATE gives.
+        /// For a SchemaObject, entries 0 and 1 set the sql_mode and character_set_client that the
+        /// server reports the definition was made under (the session's own where it reports none,
+        /// as for tables); entry 2 is the CREATE statement that SHOW CREATE gives. An aggregate,
+        /// which SQL Server holds only as a CLR object with no SET options, gets that statement alone.
         /// </summary>
         public StringCollection Script()
         {
@@ -39,12 +40,14 @@ namespace Microsoft.SqlServer.Management.Smo
                 Read(new MySqlCommand("SELECT @@SESSION.sql_mode AS sql_mode, @@SESSION.character_set_client AS character_set_client", connection), values);
                 Read(new MySqlCommand("SHOW CREATE " + _kind + " " + Quote(Database.Name) + "." + Quote(Name), connection), values);
             }
-            return new StringCollection
+            var script = new StringCollection();
+            if (this is SchemaObject)
             {
-                "SET sql_mode = '" + values["sql_mode"] + "'",
-                "SET character_set_client = " + values["character_set_client"],
-                values.First(value => value.Key.StartsWith("Create ", StringComparison.OrdinalIgnoreCase)).Value
-            };
+                script.Add("SET sql_mode = '" + values["sql_mode"] + "'");
+                script.Add("SET character_set_client = " + values["character_set_client"]);
+            }
+            script.Add(values.First(value => value.Key.StartsWith("Create ", StringComparison.OrdinalIgnoreCase)).Value);
+            return script;
         }
 
         /// <summary>

@@ -62,8 +62,8 @@ namespace DBScripter.Tests
         }
 
         [Theory]
-        [InlineData("DBScripterCmd", 3, "DBScripterCmd.exe <server> <uername> <password> <database> <output folder>")]
-        [InlineData("DatabaseScripter", 3, "Syntax : DatabaseScripter.exe <Server> <loginUser> <password> <Database> <output Path>")]
+        [InlineData("DBScripterCmd", 4, "DBScripterCmd.exe <server> <uername> <password> <database> <output folder>")]
+        [InlineData("DatabaseScripter", 4, "Syntax : DatabaseScripter.exe <Server> <loginUser> <password> <Database> <output Path>")]
         [InlineData("SQLScripter", 0, "Syntax : SQLScripter.exe  <Server> <loginUser> <password> <Database> <output Path>")]
         [InlineData("SQLScripter", 4, "Invalid arguments.")]
         public void TooFewArgumentsPrintTheHelp(string program, int count, string expected)

@@ -22,9 +22,8 @@ namespace DBScripter.Presentation
             strHelp += "DBScripterCmd.exe localhost sa test AdventureWorks2008R2 \"d:\\output\" \n";
             
             
-            // Any four or more arguments go on to scripting, so a missing output folder or type
-            // letters is not caught here; only three or fewer print the help text.
-            if (args.Length > 3)
+            // Five or more arguments go on to scripting; four or fewer print the help text.
+            if (args.Length > 4)
             {
                 try
                 {
