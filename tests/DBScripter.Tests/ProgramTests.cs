@@ -47,7 +47,7 @@ namespace DBScripter.Tests
         }
 
         /// <summary>
-        /// The type letters are read in any case and order, in each copy of ScriptHepler.
+        /// The type letters are read in any case and order, in each copy of ScriptHelper.
         /// </summary>
         [Theory]
         [InlineData("DBScripterCmd", "vT")]

@@ -8,7 +8,7 @@ using Microsoft.SqlServer.Management.Smo;
 
 namespace DBScripter.Data {
     /// <summary>
-    /// Reads the database's statements through SMO, leaving out system objects as ScriptHepler
+    /// Reads the database's statements through SMO, leaving out system objects as ScriptHelper
     /// does (aggregates have no such check).
     /// </summary>
     public class SmoRepository: IRepository {

@@ -27,7 +27,7 @@ namespace DBScripter.Presentation
             {
                 try
                 {
-                    ScriptHepler sh = new ScriptHepler(args);
+                    ScriptHelper sh = new ScriptHelper(args);
                   
                     //define my progress reporter
                     ProgressReporter pr = new ProgressReporter(OutputProgressToConsole);

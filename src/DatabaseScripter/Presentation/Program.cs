@@ -22,7 +22,7 @@ namespace DatabaseScripter.Presentation
 
             try
             {
-                ScriptHepler scriptObject = new ScriptHepler(args);
+                ScriptHelper scriptObject = new ScriptHelper(args);
                 // The reporter is set before Script runs so that its progress messages reach the
                 // console.
                 scriptObject.TheProgressReporterDelegate = new ProgressReporter(WriteProgressToConsole);

@@ -36,12 +36,12 @@ namespace SQLScripter.Presentation
             else
             {
                 // Declared outside the try, so it stays null if the constructor throws.
-                ScriptHepler dsPassScript = null;
+                ScriptHelper dsPassScript = null;
 
                 try
                 {
                     // Use Core
-                    dsPassScript = new ScriptHepler(args);
+                    dsPassScript = new ScriptHelper(args);
                     dsPassScript.Script();
                 }
                 catch (Microsoft.SqlServer.Management.Common.ConnectionFailureException)

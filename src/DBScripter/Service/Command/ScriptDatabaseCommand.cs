@@ -16,7 +16,7 @@ namespace DBScripter.Service.Command
     public class ScriptDatabaseCommandHandler : ICommandHandler<ScriptDatabaseCommand>
     {
         /// <summary>
-        /// The kinds in ScriptHepler's order, with its folder and object type names.
+        /// The kinds in ScriptHelper's order, with its folder and object type names.
         /// </summary>
         private static readonly (ExportObjectFlag Flag, string Folder, string ObjectType)[] Kinds =
         {

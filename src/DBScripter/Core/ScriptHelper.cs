@@ -6,10 +6,10 @@ using Microsoft.SqlServer.Management.Common;
 namespace DBScripter.Core
 {
     /// <summary>
-    /// Class <see cref="ScriptHepler"/>.
+    /// Class <see cref="ScriptHelper"/>.
     /// Provides methods (delegates) to script database objects to files.
     /// </summary>
-    public class ScriptHepler
+    public class ScriptHelper
     {
         /// <summary>
         /// <seealso cref="ProgressReporter"/>
@@ -56,10 +56,10 @@ namespace DBScripter.Core
         private readonly string[] _commandLineArguments;
 
         /// <summary>
-        /// Initializes <see cref="ScriptHepler"/> with command line arguments.
+        /// Initializes <see cref="ScriptHelper"/> with command line arguments.
         /// </summary>
         /// <param name="commandLineArguments"></param>
-        public ScriptHepler(string[] commandLineArguments)
+        public ScriptHelper(string[] commandLineArguments)
         {
             _commandLineArguments = commandLineArguments;
             // Arguments are positional: server, login, password, database, output folder, then an

@@ -14,7 +14,7 @@ namespace DatabaseScripter.Core
     /// - User-defined Aggregates
     /// - User-defined functions
     /// </summary>
-    public class ScriptHepler
+    public class ScriptHelper
     {
         private readonly string[] _commandLineArguments;
         private string _outputRootFolder;
@@ -56,7 +56,7 @@ namespace DatabaseScripter.Core
         /// <summary>
         /// constructor
         /// </summary>
-        public ScriptHepler(string[] commandLineArguments)
+        public ScriptHelper(string[] commandLineArguments)
         {
             _commandLineArguments = commandLineArguments;
             // Throws if fewer than five arguments are given.
