@@ -21,7 +21,7 @@ namespace DBScripter.Core
                 _theProgressReporterDelegate = value;
                 // The writer gets its own copy of the callback, so per-file messages from Write
                 // reach the same reporter as the per-type headings.
-                _theScriptWriter.TheProgressReportorDeletegate = value;
+                _theScriptWriter.TheProgressReporterDelegate = value;
             }
         }
 

@@ -46,7 +46,7 @@ namespace DBScripter.Core
             _listScripts.Add(theScript);
         }
 
-        public ProgressReporter TheProgressReportorDeletegate = (message) => { };
+        public ProgressReporter TheProgressReporterDelegate = (message) => { };
 
         public void Write()
         {
@@ -63,7 +63,7 @@ namespace DBScripter.Core
                 var objectFileName = databaseScript.Name + ".sql";
                 var filePath = Path.Combine(path, objectFileName);
 
-                TheProgressReportorDeletegate(ObjectType + ": " + objectFileName);
+                TheProgressReporterDelegate(ObjectType + ": " + objectFileName);
                 // WriteAllText overwrites any file already at the path; the counter therefore
                 // counts writes, not distinct files.
                 File.WriteAllText(filePath, databaseScript.Text);
@@ -71,7 +71,7 @@ namespace DBScripter.Core
             }
 
             // The total is reported even when no scripts were written, giving a count of zero.
-            TheProgressReportorDeletegate("\nTotal of " + numberOfScriptFiles + " " + ObjectType + "s have been scripted.\n\n");
+            TheProgressReporterDelegate("\nTotal of " + numberOfScriptFiles + " " + ObjectType + "s have been scripted.\n\n");
         }
     }
 }

@@ -29,7 +29,7 @@ namespace DatabaseScripter.Core
                 _theProgressReporterDelegate = value;
                 // Both fields get the same reporter, so section headers and per-file lines go to
                 // one callback.
-                _theScriptWriter.TheProgressReportorDeletegate = value;
+                _theScriptWriter.TheProgressReporterDelegate = value;
             }
         }
 
@@ -76,8 +76,8 @@ namespace DatabaseScripter.Core
             var userName = _commandLineArguments[1];
             var psw = _commandLineArguments[2];
             var databaseName = _commandLineArguments[3];
-            var localhostConnection = new ServerConnection(serverName, userName, psw);
-            _theServer = new Server(localhostConnection);
+            var serverConnection = new ServerConnection(serverName, userName, psw);
+            _theServer = new Server(serverConnection);
             _theDatabase = _theServer.Databases[databaseName];
             if (_theDatabase == null)
             {

@@ -18,7 +18,7 @@ namespace DatabaseScripter.Core
         /// <summary>
         /// Starts as an empty delegate so Write can call it without a null check.
         /// </summary>
-        public ProgressReporter TheProgressReportorDeletegate = delegate(string message){};
+        public ProgressReporter TheProgressReporterDelegate = delegate(string message){};
 
         /// <summary>
         /// Delete the folder with all its content, then create it again empty.
@@ -61,20 +61,20 @@ namespace DatabaseScripter.Core
             ClearPath(scriptFolderPath);
 
             int counter = 0;
-            var scriptFilNameTarget = "";
+            var scriptFileNameTarget = "";
             foreach (DatabaseObjectScript dos in _listScripts)
             {
-                scriptFilNameTarget = dos.Name + ".sql";
+                scriptFileNameTarget = dos.Name + ".sql";
                 // Two objects with the same Name map to the same path, and the later one
                 // overwrites the earlier.
-                string pathTarget = Path.Combine(scriptFolderPath, scriptFilNameTarget);
-                TheProgressReportorDeletegate(ObjectType + ": " + scriptFilNameTarget);
+                string pathTarget = Path.Combine(scriptFolderPath, scriptFileNameTarget);
+                TheProgressReporterDelegate(ObjectType + ": " + scriptFileNameTarget);
                 File.WriteAllText(pathTarget, dos.Text);
                 counter++;
             }
             // The total counts files written, so with two scripts the message reads "Total of 2
             // Tables have been scripted."
-            TheProgressReportorDeletegate("\nTotal of " + counter + " " + ObjectType + "s have been scripted.\n\n");
+            TheProgressReporterDelegate("\nTotal of " + counter + " " + ObjectType + "s have been scripted.\n\n");
         }
     }
 }

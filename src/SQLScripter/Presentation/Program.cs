@@ -36,13 +36,13 @@ namespace SQLScripter.Presentation
             else
             {
                 // Declared outside the try, so it stays null if the constructor throws.
-                ScriptHelper dsPassScript = null;
+                ScriptHelper scriptHelper = null;
 
                 try
                 {
                     // Use Core
-                    dsPassScript = new ScriptHelper(args);
-                    dsPassScript.Script();
+                    scriptHelper = new ScriptHelper(args);
+                    scriptHelper.Script();
                 }
                 catch (Microsoft.SqlServer.Management.Common.ConnectionFailureException)
                 {
