@@ -70,7 +70,7 @@ namespace DBScripter.Core
             SetScriptingType();
             // The same folder feeds the writer; every Write call clears and recreates one
             // subfolder beneath it, so the root itself is never deleted.
-            _theScriptWriter.RootFolder = @_commandLineArguments[4];
+            _theScriptWriter.RootFolder = _outputRootFolder;
         }
 
         private void SetDatabaseConnection()
@@ -103,14 +103,12 @@ namespace DBScripter.Core
 
             // Letters are matched case-insensitively and in any order; for example "tv" exports
             // only tables and views, and a selector with none of T, V, S, F, A exports nothing.
-            var scriptObjectString = _commandLineArguments[5].ToUpper();
-
-            var theChars = scriptObjectString.ToCharArray();
-            _isScriptTable = (Array.IndexOf(theChars, 'T') != -1) ? true : false;
-            _isScriptView = (Array.IndexOf(theChars, 'V') != -1) ? true : false;
-            _isScriptStoredProcedure = (Array.IndexOf(theChars, 'S') != -1) ? true : false;
-            _isScriptUserDefinedFunction = (Array.IndexOf(theChars, 'F') != -1) ? true : false;
-            _isScriptUserDefinedAggregate = (Array.IndexOf(theChars, 'A') != -1) ? true : false;
+            var theChars = _commandLineArguments[5].ToUpper().ToCharArray();
+            _isScriptTable = (Array.IndexOf(theChars, 'T') != -1);
+            _isScriptView = (Array.IndexOf(theChars, 'V') != -1);
+            _isScriptStoredProcedure = (Array.IndexOf(theChars, 'S') != -1);
+            _isScriptUserDefinedFunction = (Array.IndexOf(theChars, 'F') != -1);
+            _isScriptUserDefinedAggregate = (Array.IndexOf(theChars, 'A') != -1);
         }
 
         /// <summary>

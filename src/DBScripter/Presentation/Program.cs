@@ -28,12 +28,10 @@ namespace DBScripter.Presentation
                 try
                 {
                     ScriptHelper sh = new ScriptHelper(args);
-                  
-                    //define my progress reporter
-                    ProgressReporter pr = new ProgressReporter(OutputProgressToConsole);
+
                     // The reporter is assigned before Script runs so every progress message is
                     // written to the console.
-                    sh.TheProgressReporterDelegate = pr;
+                    sh.TheProgressReporterDelegate = OutputProgressToConsole;
                     sh.Script();
                 }
                 catch (Exception ex)
@@ -46,7 +44,7 @@ namespace DBScripter.Presentation
             }
             else
             {
-                Console.WriteLine(strHelp);    ;
+                Console.WriteLine(strHelp);
             }
 
 

@@ -67,7 +67,7 @@ namespace DatabaseScripter.Core
             SetScriptingType();
             // Must follow construction of _theScriptWriter, which the field initializer already
             // guarantees.
-            _theScriptWriter.RootFolder = _commandLineArguments[4];
+            _theScriptWriter.RootFolder = _outputRootFolder;
         }
 
         private void SetDatabaseConnection()

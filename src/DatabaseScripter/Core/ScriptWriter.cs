@@ -61,10 +61,9 @@ namespace DatabaseScripter.Core
             ClearPath(scriptFolderPath);
 
             int counter = 0;
-            var scriptFileNameTarget = "";
             foreach (DatabaseObjectScript dos in _listScripts)
             {
-                scriptFileNameTarget = dos.Name + ".sql";
+                var scriptFileNameTarget = dos.Name + ".sql";
                 // Two objects with the same Name map to the same path, and the later one
                 // overwrites the earlier.
                 string pathTarget = Path.Combine(scriptFolderPath, scriptFileNameTarget);

@@ -25,7 +25,7 @@ namespace DatabaseScripter.Presentation
                 ScriptHelper scriptObject = new ScriptHelper(args);
                 // The reporter is set before Script runs so that its progress messages reach the
                 // console.
-                scriptObject.TheProgressReporterDelegate = new ProgressReporter(WriteProgressToConsole);
+                scriptObject.TheProgressReporterDelegate = WriteProgressToConsole;
                 scriptObject.Script();
             }
             catch (Exception ex)

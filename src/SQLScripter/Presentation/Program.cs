@@ -35,13 +35,10 @@ namespace SQLScripter.Presentation
             }
             else
             {
-                // Declared outside the try, so it stays null if the constructor throws.
-                ScriptHelper scriptHelper = null;
-
                 try
                 {
                     // Use Core
-                    scriptHelper = new ScriptHelper(args);
+                    var scriptHelper = new ScriptHelper(args);
                     scriptHelper.Script();
                 }
                 catch (Microsoft.SqlServer.Management.Common.ConnectionFailureException)
